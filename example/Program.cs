@@ -14,11 +14,9 @@ public static class Program
         string line;
         while ((line = Console.ReadLine()) != null)
         {
-            string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            if (words.Length == 0) continue;
             try
             {
-                Run(words, line.Trim());
+                Command(line);
             }
             catch (FormatException)
             {
@@ -28,8 +26,12 @@ public static class Program
         return 0;
     }
 
-    private static void Run(string[] words, string line)
+    /// <summary>Runs one command line of the start.</summary>
+    public static void Command(string line)
     {
+        line = line.Trim();
+        string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0) return;
         string rest = line.Substring(words[0].Length).Trim();
         switch (words[0])
         {

@@ -355,10 +355,10 @@ public class GridHandler : MonoBehaviour {
             TempCount = 0;
 
             for (sbyte x = 0; x <= 11; x++) {
-                // A run starts at any non-empty cell not yet flagged horizontally. Empty cells
-                // never start or extend a run.
+                // A run starts at any gem not yet flagged horizontally. Empty cells, and cells only
+                // reserved (128) for a gem still falling into them, never start or extend a run.
                 if (TempCount == 0) {
-                    if (TetrisBitsHandler.PlayField[x, y, 1] > 0 && !MiscTools.CheckBit(GemsFound[x, y, 0], 3)) {
+                    if (TetrisBitsHandler.PlayField[x, y, 1] > 0 && TetrisBitsHandler.PlayField[x, y, 1] < 128 && !MiscTools.CheckBit(GemsFound[x, y, 0], 3)) {
                         GemsFound[x, y, 0] = 8;
                         TempCount++;
                     }
@@ -423,7 +423,7 @@ public class GridHandler : MonoBehaviour {
                 if (TempCount == 0) {
                     // Vertical flags are added with += and -=, not assigned, so that flags from
                     // the horizontal pass in the same cell are kept.
-                    if (TetrisBitsHandler.PlayField[x, y, 1] > 0 && !MiscTools.CheckBit(GemsFound[x, y, 0], 2)) {
+                    if (TetrisBitsHandler.PlayField[x, y, 1] > 0 && TetrisBitsHandler.PlayField[x, y, 1] < 128 && !MiscTools.CheckBit(GemsFound[x, y, 0], 2)) {
                         GemsFound[x, y, 0] += 4;
                         TempCount++;
                     }
@@ -492,7 +492,7 @@ public class GridHandler : MonoBehaviour {
 
                 // Walks down-left from the start while cells are non-empty. A cell already claimed
                 // for this direction gets the 64 marker instead of a second count.
-                while (TetrisBitsHandler.PlayField[x2 - myTempCounter, myCounter + myTempCounter, 1] > 0 && !foundEnd) {
+                while (TetrisBitsHandler.PlayField[x2 - myTempCounter, myCounter + myTempCounter, 1] > 0 && TetrisBitsHandler.PlayField[x2 - myTempCounter, myCounter + myTempCounter, 1] < 128 && !foundEnd) {
                     if (myTempCounter == 0) {
                         if (!MiscTools.CheckBit(GemsFound[x2, myCounter, 0], 1)) {
                             GemsFound[x2, myCounter, 0] += 2;
@@ -615,7 +615,7 @@ public class GridHandler : MonoBehaviour {
                 myTempCounter = 0;
                 TempCount2 = 0;
 
-                while (TetrisBitsHandler.PlayField[x2 + myTempCounter, myCounter + myTempCounter, 1] > 0 && !foundEnd) {
+                while (TetrisBitsHandler.PlayField[x2 + myTempCounter, myCounter + myTempCounter, 1] > 0 && TetrisBitsHandler.PlayField[x2 + myTempCounter, myCounter + myTempCounter, 1] < 128 && !foundEnd) {
                     if (myTempCounter == 0) {
                         if (!MiscTools.CheckBit(GemsFound[x2, myCounter, 0], 0)) {
                             GemsFound[x2, myCounter, 0] += 1;
