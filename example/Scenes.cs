@@ -107,8 +107,9 @@ public static class Scenes
         }
     }
 
-    /// <summary>The screen as text: the scene, every committed text with its object's name, and
-    /// in the game the piece and the field, rows 17 down to 0, each cell its tile and its gem.</summary>
+    /// <summary>The screen as text: the scene, every committed text with its object's name, then
+    /// in the menus every live object (with its parent), in the game the piece and the field, rows
+    /// 17 down to 0, each cell its tile and its gem.</summary>
     public static string Show()
     {
         StringBuilder screen = new StringBuilder("screen: " + Engine.SceneName + "\n");
@@ -117,9 +118,17 @@ public static class Scenes
             tk2dTextMesh mesh = live.GetComponent<tk2dTextMesh>();
             Text uiText = live.GetComponent<Text>();
             string shown = mesh != null ? mesh.CommittedText : uiText != null ? uiText.text : null;
+            if (shown != null) shown = shown.TrimEnd();
             if (!string.IsNullOrEmpty(shown)) screen.Append("text " + live.name + ": " + shown.Replace("\n", "\n    ") + "\n");
         }
-        if (Engine.SceneName != "Game") return screen.ToString();
+        if (Engine.SceneName != "Game")
+        {
+            foreach (GameObject live in Engine.LiveObjects)
+            {
+                screen.Append("object " + live.name + (live.transform.parent != null ? " in " + live.transform.parent.name : "") + "\n");
+            }
+            return screen.ToString();
+        }
         Vector3 position = TetrisObject.MyBlockPos;
         screen.Append("piece " + TetrisObject.MyBlock + " turned " + TetrisObject.MyBlockRotate + " at (" + position.x + ", " + position.y + ")\n");
         for (int y = 17; y >= 0; y--)
