@@ -409,6 +409,9 @@ public class MainGame : MonoBehaviour
 
         // The queue is zeroed first so CreateNewObject starts from an empty preview list.
         TetrisObject.CreateNewObject();
+        // The new scene's piece starts unturned, so a turn left from the last round must not be
+        // undone on it.
+        TetrisObject.MyBlockRotate = 0;
 
         DisplayScore.MyScore = 0;
         DisplayScore.MyGems = 0;

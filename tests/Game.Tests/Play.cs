@@ -19,12 +19,55 @@ static class Play
     /// <summary>Fresh stores, then the scene; settings, when given, are saved first.</summary>
     public static void Load(string scene, int? settings = null)
     {
+        FreshStores();
+        if (settings.HasValue) PreviewLabs.PlayerPrefs.SetInt("GameSettings", settings.Value);
+        Engine.LoadScene(scene);
+    }
+
+    public static void FreshStores()
+    {
         string folder = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(folder);
         UnityEngine.PlayerPrefs.FilePath = Path.Combine(folder, "UnityPlayerPrefs.txt");
         PreviewLabs.PlayerPrefs.FilePath = Path.Combine(folder, "PreviewLabsPlayerPrefs.txt");
-        if (settings.HasValue) PreviewLabs.PlayerPrefs.SetInt("GameSettings", settings.Value);
-        Engine.LoadScene(scene);
+    }
+
+    /// <summary>Reads the encrypted store again from its file, as a new start of the program.</summary>
+    public static void Restart()
+    {
+        PreviewLabs.PlayerPrefs.FilePath = PreviewLabs.PlayerPrefs.FilePath;
+    }
+
+    /// <summary>What the commands printed (the stand-ins print what would be heard).</summary>
+    public static string Heard(params string[] commands)
+    {
+        TextWriter console = Console.Out;
+        StringWriter heard = new StringWriter();
+        Console.SetOut(heard);
+        try { Do(commands); }
+        finally { Console.SetOut(console); }
+        return heard.ToString();
+    }
+
+    public static T Find<T>(string name) where T : class
+    {
+        GameObject found = GameObject.Find(name);
+        return found == null ? null : found.GetComponent<T>();
+    }
+
+    public static int Count(string name)
+    {
+        int count = 0;
+        foreach (GameObject live in Engine.LiveObjects) if (live.name == name) count++;
+        return count;
+    }
+
+    /// <summary>Moves the falling piece by taps until it stands in the column, then drops it.</summary>
+    public static void Place(int moves)
+    {
+        for (int i = 0; i < Math.Abs(moves); i++) Do(moves < 0 ? Left : Right);
+        Do(Drop);
+        Land();
     }
 
     public static void Do(params string[] commands)
