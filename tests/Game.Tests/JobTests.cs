@@ -215,10 +215,17 @@ public class JobTests
         Assert.False(MainGame.MyGamePauze);
         Assert.Equal(0, Play.Count("OptionsMenu(Clone)") + Play.Count("OptionsMenuText(Clone)"));
 
-        Play.Do(Play.Pause, Play.Exit);
+        Play.Do(Play.RotateRight, Play.Pause, Play.Exit);
         Assert.Equal("MenuSystem", Engine.SceneName);
         Play.Restart();
         Assert.False(PreviewLabs.PlayerPrefs.HasKey("LastScore"));
+
+        // A piece left turned does not turn the next game's first piece.
+        Play.Do("load Game", "frames 2");
+        Vector3 start = TetrisObject.MyBlockPos;
+        Play.Do("frames 20");
+        Assert.Equal(start.x, TetrisObject.MyBlockPos.x);
+        Assert.True(TetrisObject.MyBlockPos.y < start.y);
     }
 
     [Fact]
