@@ -144,10 +144,10 @@ public static class Scenes
     }
 
     // '.' empty, a digit for a piece (tiles) or colour (gems) plus one, 'g' a grey loose tile,
-    // '*' anything else (a cell reserved for something falling into it).
+    // '*' a cell reserved (128 and up) for something falling into it, '#' another tile sprite.
     private static char Cell(byte value)
     {
-        return value == 0 ? '.' : value <= 9 ? (char)('0' + value) : value == 28 ? 'g' : '*';
+        return value == 0 ? '.' : value <= 9 ? (char)('0' + value) : value == 28 ? 'g' : value >= 128 ? '*' : '#';
     }
 
     private static tk2dSprite Sprite(string name, Vector3 position)
