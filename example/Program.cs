@@ -22,6 +22,10 @@ public static class Program
             {
                 Console.Error.WriteLine("bad command: " + line);
             }
+            catch (ArgumentException e)
+            {
+                Console.Error.WriteLine(e.Message);
+            }
         }
         return 0;
     }
@@ -32,6 +36,12 @@ public static class Program
         line = line.Trim();
         string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0) return;
+        int needed = words[0] == "swipe" ? 5 : words[0] == "tap" || words[0] == "click" ? 3 : words[0] == "frames" || words[0] == "open" || words[0] == "load" ? 2 : 1;
+        if (words.Length < needed)
+        {
+            Console.Error.WriteLine("bad command: " + line);
+            return;
+        }
         string rest = line.Substring(words[0].Length).Trim();
         switch (words[0])
         {
@@ -65,7 +75,9 @@ public static class Program
                 Click(rest.Substring(0, rest.LastIndexOf(' ')), words[words.Length - 1]);
                 break;
             case "open":
-                UnityEngine.Object.Instantiate(Resources.Load(rest));
+                UnityEngine.Object prefab = Resources.Load(rest);
+                if (prefab != null) UnityEngine.Object.Instantiate(prefab);
+                else Console.Error.WriteLine("no prefab " + rest);
                 break;
             case "load":
                 Engine.LoadScene(rest);
