@@ -7,9 +7,6 @@ using UnityEngine.UI;
 
 public static class Scenes
 {
-    public const float FieldLeft = 176 - 320;
-    public const float FieldBottom = 261 - 410;
-
     public static void Register()
     {
         Screen.width = 640;

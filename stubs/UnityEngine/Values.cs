@@ -27,8 +27,6 @@ namespace UnityEngine
 
         public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 
-        public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
-
         /// <summary>Equal when less than 0.00001 apart, as the engine compares them.</summary>
         public static bool operator ==(Vector3 a, Vector3 b) { return Distance(a, b) < 1e-5f; }
 
@@ -57,8 +55,6 @@ namespace UnityEngine
     public struct Quaternion
     {
         private float zDegrees;
-
-        public static Quaternion identity { get { return new Quaternion(); } }
 
         public Vector3 eulerAngles { get { return new Vector3(0, 0, zDegrees); } }
 
@@ -139,12 +135,7 @@ namespace UnityEngine
 
     public static class Random
     {
-        private static System.Random source = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            source = new System.Random(seed);
-        }
+        private static readonly System.Random source = new System.Random();
 
         /// <summary>A value from min up to, not including, max.</summary>
         public static float Range(float min, float max)
