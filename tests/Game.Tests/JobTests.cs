@@ -118,9 +118,7 @@ public class JobTests
         Play.Load("Game");
         Play.Queue(new[] { 0, 0, 1, 2, 1 }, new[] { 0, 0, 2, 1, 2 }, new[] { 0, 0, 1, 2, 1 }, new[] { 0, 0, 2, 1, 2 });
         Engine.Frame();
-        for (int column = 0; column < 3; column++) Play.Place(column - 5);
-        Play.Do(Play.Left, Play.Left);
-        Play.Do(Play.Drop);
+        Play.DropFourBars();
 
         string heard = Play.Heard("frames 300");
 
@@ -158,9 +156,7 @@ public class JobTests
         Play.Load("Game");
         Play.Queue(new[] { 0, 0, 1, 2, 1 }, new[] { 0, 2, 0, 1, 2 }, new[] { 0, 1, 2, 0, 2 }, new[] { 0, 2, 1, 1, 0 });
         Engine.Frame();
-        for (int column = 0; column < 3; column++) Play.Place(column - 5);
-        Play.Do(Play.Left, Play.Left);
-        Play.Do(Play.Drop);
+        Play.DropFourBars();
 
         Assert.Contains("GemCrush", Play.Heard("frames 300"));
         Assert.Equal(40, DisplayScore.MyScore);

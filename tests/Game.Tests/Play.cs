@@ -62,6 +62,13 @@ static class Play
         return count;
     }
 
+    /// <summary>Upright bars into columns 0 to 3; the last is still falling when this returns.</summary>
+    public static void DropFourBars()
+    {
+        for (int column = 0; column < 3; column++) Place(column - 5);
+        Do(Left, Left, Drop);
+    }
+
     /// <summary>Moves the falling piece by taps until it stands in the column, then drops it.</summary>
     public static void Place(int moves)
     {
