@@ -115,7 +115,9 @@ public class RuleTests
         byte[,,] field = TetrisBitsHandler.PlayField;
         field[5, 5, 4] = 4 + 8;
         field[5, 6, 0] = 1;
+        field[5, 6, 4] = 16;
         field[6, 5, 0] = 1;
+        field[6, 5, 4] = 32;
         field[6, 5, 2] = 64;
         field[4, 5, 0] = 1;
         field[5, 4, 0] = 1;
@@ -129,6 +131,7 @@ public class RuleTests
 
         field[3, 3, 5] = 4 + 16 + 32;
         field[3, 2, 1] = 2;
+        field[3, 2, 5] = 4;
         MiscTools.FlagLoose(3, 3, 1);
         Assert.Equal(64, field[3, 2, 3]);
         Assert.Equal(0, field[3, 4, 3] + field[2, 3, 3]);
@@ -137,6 +140,22 @@ public class RuleTests
         field[0, 0, 4] = 16 + 32;
         MiscTools.FlagLoose(11, 17, 0);
         MiscTools.FlagLoose(0, 0, 0);
+    }
+
+    [Fact]
+    public void ALooseCellFallingBesideAPieceLeavesThatPieceAlone()
+    {
+        Play.Load("Game");
+        Play.Queue(new[] { 0, 0, 1, 0, 1 });
+        Engine.Frame();
+        Play.Queue(new[] { 0, 2, 0, 0, 0 }, new[] { 0, 0, 2, 1, 2 }, new[] { 0, 1, 2, 1, 2 });
+        Play.Place(-1);
+        Play.Place(-2);
+        Play.Do(Play.RotateRight, Play.Left, Play.Drop, "frames 400");
+
+        Assert.Equal(40, DisplayScore.MyScore);
+        Assert.Equal(new byte[] { 1, 1, 1, 1 }, new[] { Play.Tile(4, 0), Play.Tile(4, 1), Play.Tile(4, 2), Play.Tile(4, 3) });
+        Assert.Equal(new byte[] { 28, 28, 0, 0 }, new[] { Play.Tile(5, 0), Play.Tile(6, 0), Play.Tile(5, 4), Play.Tile(6, 4) });
     }
 
     [Fact]
