@@ -105,8 +105,9 @@ public static class Scenes
     }
 
     /// <summary>The screen as text: the scene, every committed text with its object's name, then
-    /// in the menus every live object (with its parent), in the game the piece and the field, rows
-    /// 17 down to 0, each cell its tile and its gem.</summary>
+    /// in the menus every live object (with its parent), in the game the piece, the next-piece
+    /// previews' and the grid's sprite ids, and the field, rows 17 down to 0, each cell its tile
+    /// and its gem.</summary>
     public static string Show()
     {
         StringBuilder screen = new StringBuilder("screen: " + Engine.SceneName + "\n");
@@ -128,6 +129,13 @@ public static class Scenes
         }
         Vector3 position = TetrisObject.MyBlockPos;
         screen.Append("piece " + TetrisObject.MyBlock + " turned " + TetrisObject.MyBlockRotate + " at (" + position.x + ", " + position.y + ")\n");
+        for (int slot = 1; slot <= 4; slot++)
+        {
+            screen.Append("next " + slot + " piece " + SpriteId("NextTetris" + slot) + " gems");
+            for (int cell = 1; cell <= 4; cell++) screen.Append(" " + SpriteId("NextGem" + slot + cell));
+            screen.Append('\n');
+        }
+        screen.Append("grid " + SpriteId("Grid") + "\n");
         for (int y = 17; y >= 0; y--)
         {
             screen.Append(y.ToString().PadLeft(2));
@@ -145,6 +153,11 @@ public static class Scenes
     private static char Cell(byte value)
     {
         return value == 0 ? '.' : value <= 9 ? (char)('0' + value) : value == 28 ? 'g' : value >= 128 ? '*' : '#';
+    }
+
+    private static int SpriteId(string name)
+    {
+        return GameObject.Find(name).GetComponent<tk2dSprite>().spriteId;
     }
 
     private static tk2dSprite Sprite(string name, Vector3 position)
