@@ -511,14 +511,13 @@ public class GridHandler : MonoBehaviour {
                         if (!MiscTools.CheckBit(GemsFound[x2 - myTempCounter, myCounter + myTempCounter, 0], 1)) {
                             GemsFound[x2 - myTempCounter, myCounter + myTempCounter, 0] += 2;
 
-                            // At the board edge the walk stops. A run of at least four is scored
-                            // here, because the loop ends before the TempCount2 check below could
-                            // see the last cell.
+                            // At the board edge the walk stops. The last cell is counted here,
+                            // so the TempCount2 check below scores a run of at least four once.
                             if (x2 - myTempCounter <= 0 || myCounter + myTempCounter >= 17) {
                                 foundEnd = true;
 
                                 if (myTempCounter >= 3) {
-                                    responses += TempCount2 + 1;
+                                    TempCount2++;
                                     firstEnd = false;
                                 }
                             }
@@ -638,7 +637,7 @@ public class GridHandler : MonoBehaviour {
                                 foundEnd = true;
 
                                 if (myTempCounter >= 3) {
-                                    responses += myTempCounter + 1;
+                                    TempCount2++;
                                     firstEnd = false;
                                 }
                             }
@@ -654,7 +653,6 @@ public class GridHandler : MonoBehaviour {
                                 foundEnd = true;
 
                                 if (myTempCounter >= 3) {
-                                    responses += myTempCounter + 1;
                                     firstEnd = false;
                                 }
                             }
@@ -667,7 +665,6 @@ public class GridHandler : MonoBehaviour {
                                 foundEnd = true;
 
                                 if (myTempCounter >= 3) {
-                                    responses += myTempCounter + 1;
                                     firstEnd = false;
                                 }
                             }

@@ -226,6 +226,16 @@ public class MainGame : MonoBehaviour
         }
     }
 
+    // A press is seen for one rendered frame only, which a fixed-step tick may skip, so it also
+    // sets the swipe's start here.
+    private void Update()
+    {
+        if (Input.GetMouseButtonDown(0))
+        {
+            MouseButtonDown();
+        }
+    }
+
     private void GetGameControls()
     {
 

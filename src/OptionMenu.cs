@@ -35,7 +35,7 @@ public class OptionMenu : MonoBehaviour
         {
             DestroyImmediate(gameObject);
         }
-        if ((MyMenuOption == 40) & (!MainGame.MyGameOver) & (name != "OptionsMenu"))
+        if ((MyMenuOption == 40) && (!MainGame.MyGameOver) && (name != "OptionsMenu"))
         {
 
             DestroyImmediate(gameObject);

@@ -46,7 +46,7 @@ public class OptionMenuText : MonoBehaviour
             {
                 DestroyImmediate(gameObject);
             }
-            if ((TextShown == 54) & (!MainGame.MyGameOver) & (name != "OptionsMenuText"))
+            if ((TextShown == 54) && (!MainGame.MyGameOver) && (name != "OptionsMenuText"))
             {
                 DestroyImmediate(gameObject);
             }

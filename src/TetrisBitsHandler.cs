@@ -44,11 +44,10 @@ public class TetrisBitsHandler : MonoBehaviour {
         // IndexOutOfRangeException.
         if (XPos >= 0 && YPos >= 0 && XPos <= 11 && YPos <= 17)
         { 
-            // A sideways move tests the neighbouring column in the same row. XPos + tempMove can
-            // still reach 12 when XPos is 11 and tempMove is 1; only the lower bound is guarded
-            // here.
+            // A sideways move tests the neighbouring column in the same row, when that column lies
+            // in the field; the walls themselves are left to MoveObject's bounds check.
             if (tempMove != 0 && XPos >= 0 && YPos >= 0)
-                if (XPos + tempMove >= 0)
+                if (XPos + tempMove >= 0 && XPos + tempMove <= 11)
                     if (PlayField[XPos + tempMove, YPos, 0] > 0)
                         return true;
             // With no sideways move, a plain check tests the cell itself, and a lower check tests
@@ -104,6 +103,7 @@ public class TetrisBitsHandler : MonoBehaviour {
         // hold the rotation being tested.
         tempRotate = TetrisObject.MyBlockRotate;
         LowerCheck = false;
+        tempBool = false;
         // The sentinel is folded into the flag and turned back into 0 so the sideways branches in
         // CheckCollide stay off.
         if (tempMove == 64)
@@ -130,7 +130,7 @@ public class TetrisBitsHandler : MonoBehaviour {
                     case 0:
                         // tempBool is a field, not a local. CheckCollide reads it back when a
                         // lower check lands above the top row, so it holds the result of the
-                        // previous tile tested.
+                        // previous tile tested, or false for the first.
                         tempBool = CheckCollide(tempPos + new Vector3(0, -48, 0), tempMove);
                         if (!tempBool)
                             tempBool = CheckCollide(tempPos + new Vector3(0, -16, 0), tempMove);

@@ -88,9 +88,8 @@ public class TetrisObject : MonoBehaviour {
 				MyNextObject[i,3] = MyNextObject[i+1,3];
 				MyNextObject[i,4] = MyNextObject[i+1,4];
 			}
-			// Random.Range with float bounds returns a value from 0 to 7, and the cast truncates
-			// it, so the type is 1 to 7 and in rare cases 8 when the result lands exactly on 7.
-			MyNextObject[4,0] =  (sbyte) (Random.Range(0f,7f)+1f);
+			// Random.Range with whole-number bounds leaves out the upper one, so the type is 1 to 7.
+			MyNextObject[4,0] =  (sbyte) (Random.Range(0,7)+1);
 			MyNextObject[4,1] = (sbyte) (Random.Range(0f,3f));
 			MyNextObject[4,2] = (sbyte) (Random.Range(0f,3f));
 			MyNextObject[4,3] = (sbyte) (Random.Range(0f,3f));
@@ -100,14 +99,14 @@ public class TetrisObject : MonoBehaviour {
 			// random cell to gem value 3, and one more cell may follow.
 			if ((sbyte)Random.Range(0f,100f) <= (sbyte)((DisplayScore.MyLevel*1)+7)
 			    || (sbyte)Random.Range(0f,100f) <= 20 && DisplayScore.MyLevel >= 15) {
-				MyNextObject[4,(sbyte)Random.Range(1f,5f)] = 3;
+				MyNextObject[4,(sbyte)Random.Range(1,5)] = 3;
 				if ((sbyte)Random.Range(0f,100f) <= (sbyte)((DisplayScore.MyLevel*1)+7)
-				    || (sbyte)Random.Range(0f,100f) <= 20 && DisplayScore.MyLevel >= 15) MyNextObject[4,(sbyte)Random.Range(1f,5f)] = 3;
+				    || (sbyte)Random.Range(0f,100f) <= 20 && DisplayScore.MyLevel >= 15) MyNextObject[4,(sbyte)Random.Range(1,5)] = 3;
 			}
 			// Re-rolls single cells until the four gem values are not all equal, so no piece
 			// leaves the queue with a uniform gem set.
 			while (MyNextObject[4,1] == MyNextObject[4,2] && MyNextObject[4,1] == MyNextObject[4,3] && MyNextObject[4,1] == MyNextObject[4,4]) {
-				MyNextObject[4,(sbyte)Random.Range(1f,5f)] = (sbyte) (Random.Range(0f,3f));
+				MyNextObject[4,(sbyte)Random.Range(1,5)] = (sbyte) (Random.Range(0f,3f));
 			}
 		}
 		// Slot 0 stores the type plus one, so subtracting one gives the 0 to 6 sprite index.

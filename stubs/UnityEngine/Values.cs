@@ -137,11 +137,16 @@ namespace UnityEngine
     {
         private static readonly System.Random source = new System.Random();
 
-        /// <summary>A value from min up to, not including, max.</summary>
+        /// <summary>A value from min to max, both included, as the engine's.</summary>
         public static float Range(float min, float max)
         {
-            float value = (float)(min + source.NextDouble() * (max - min));
-            return value < max ? value : MathF.BitDecrement(max);
+            return (float)(min + source.Next(int.MaxValue) / (double)(int.MaxValue - 1) * (max - min));
+        }
+
+        /// <summary>A whole number from min up to, not including, max.</summary>
+        public static int Range(int min, int max)
+        {
+            return source.Next(min, max);
         }
     }
 

@@ -30,6 +30,15 @@ public class RuleTests
         Assert.Equal(x, TetrisObject.MyBlockPos.x);
         Play.Land();
         Assert.Equal(new byte[] { 1, 1, 1, 1 }, new[] { Play.Tile(4, 3), Play.Tile(5, 0), Play.Tile(5, 1), Play.Tile(5, 3) });
+
+        // An upright bar: its bottom cell in column 11 moves right without reading past the field,
+        // and a check below it two rows above the top finds nothing once a check on the floor hit.
+        TetrisBitsHandler bits = Play.Find<TetrisBitsHandler>("TetrisBitsHandler");
+        TetrisObject.MyBlock = 0;
+        TetrisObject.MyBlockRotate = 0;
+        Assert.False(bits.Collider(new Vector3(512, 213, 0), 1));
+        Assert.True(bits.Collider(new Vector3(304, 213, 0), 64));
+        Assert.False(bits.Collider(new Vector3(304, 821, 0), 64));
     }
 
     [Fact]
@@ -58,14 +67,16 @@ public class RuleTests
             new[] { new[] { 8, 0 }, new[] { 9, 1 }, new[] { 10, 2 }, new[] { 11, 3 } },
             new[] { new[] { 0, 14 }, new[] { 1, 15 }, new[] { 2, 16 }, new[] { 3, 17 } },
             new[] { new[] { 11, 14 }, new[] { 10, 15 }, new[] { 9, 16 }, new[] { 8, 17 } },
+            new[] { new[] { 4, 0 }, new[] { 3, 1 }, new[] { 2, 2 }, new[] { 1, 3 }, new[] { 0, 4 } },
+            new[] { new[] { 7, 0 }, new[] { 8, 1 }, new[] { 9, 2 }, new[] { 10, 3 }, new[] { 11, 4 } },
         };
         foreach (int[][] run in runs)
         {
             Play.Load("Game");
             foreach (int[] cell in run) TetrisBitsHandler.PlayField[cell[0], cell[1], 1] = 2;
             Engine.Frames(4);
-            Assert.Equal(4, DisplayScore.MyGems);
-            Assert.Equal(40, DisplayScore.MyScore);
+            Assert.Equal(run.Length, DisplayScore.MyGems);
+            Assert.Equal((6 + run.Length) * run.Length, DisplayScore.MyScore);
         }
 
         Play.Load("Game");
