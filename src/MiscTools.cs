@@ -45,7 +45,9 @@ public static class MiscTools
     /// Cell (x, y) of layer 0 (tiles) or 1 (gems) is removed or loose, so every neighbour it is
     /// linked to in layer + 4 (bit 2 above, 3 right, 4 below, 5 left) that still holds a value
     /// and links back gets the loose flag, bit 6 of layer + 2. A loose cell keeps its old links
-    /// while it falls, so a link the neighbour does not return leads into another piece.
+    /// while it falls, so a link the neighbour does not return leads into another piece. A
+    /// neighbour already falling with its block (bit 6 of layer + 4) keeps the plain target row
+    /// that its block set in layer + 2.
     /// </summary>
     public static void FlagLoose(int x, int y, int layer)
     {
@@ -59,7 +61,8 @@ public static class MiscTools
             int nx = x + (bit == 3 ? 1 : bit == 5 ? -1 : 0);
             int ny = y + (bit == 2 ? 1 : bit == 4 ? -1 : 0);
             if (nx < 0 || nx > 11 || ny < 0 || ny > 17 || TetrisBitsHandler.PlayField[nx, ny, layer] == 0
-                || !CheckBit(TetrisBitsHandler.PlayField[nx, ny, layer + 4], bit < 4 ? bit + 2 : bit - 2))
+                || !CheckBit(TetrisBitsHandler.PlayField[nx, ny, layer + 4], bit < 4 ? bit + 2 : bit - 2)
+                || CheckBit(TetrisBitsHandler.PlayField[nx, ny, layer + 4], 6))
             {
                 continue;
             }

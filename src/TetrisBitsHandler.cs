@@ -754,9 +754,9 @@ public class TetrisBitsHandler : MonoBehaviour {
         sbyte XPos = (sbyte)((tempPos.x+1)/32);
         sbyte YPos = (sbyte)((tempPos.y+1)/32);
 
-        // Row 18 or above means the tile lies past the top. Setting GameState to 54 ends the round
-        // instead of writing out of bounds. A negative column or row is not guarded and would
-        // throw.
+        // Row 18 or above means the tile lies past the top. Setting MyGameOver and GameState 54
+        // ends the round instead of writing out of bounds. A negative column or row is not
+        // guarded and would throw.
         if (YPos <= 17)
         {
             // The +1 means piece 0 still marks a cell as filled. CheckCollide treats any value
@@ -764,7 +764,7 @@ public class TetrisBitsHandler : MonoBehaviour {
             PlayField[XPos, YPos, 0] = (byte)(UseBlock + 1);
             PlayField[XPos, YPos, 2] = (byte)(bitBits);
         }
-        else MainGame.GameState = 54;
+        else { MainGame.MyGameOver = true; MainGame.GameState = 54; }
     }
 
     /// <summary>

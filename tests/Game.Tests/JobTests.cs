@@ -227,6 +227,14 @@ public class JobTests
     [Fact]
     public void AFullFieldEndsTheGameAndExitSavesTheScore()
     {
+        // A bar that locks with its top cells above the field ends the game too.
+        Play.Load("Game");
+        Play.Queue(new[] { 0, 0, 1, 2, 0 });
+        Engine.Frame();
+        for (int y = 0; y < 16; y++) TetrisBitsHandler.PlayField[5, y, 0] = 1;
+        Play.Land();
+        Assert.True(MainGame.MyGameOver);
+
         Play.Load("Game");
         for (int x = 0; x < 12; x++) for (int y = 0; y < 18; y++) TetrisBitsHandler.PlayField[x, y, 0] = 1;
         Engine.Frames(200);

@@ -147,6 +147,13 @@ public class RuleTests
         Assert.Equal(64, field[3, 2, 3]);
         Assert.Equal(0, field[3, 4, 3] + field[2, 3, 3]);
 
+        // A neighbour falling with its block keeps its target row.
+        field[3, 4, 1] = 2;
+        field[3, 4, 3] = 9;
+        field[3, 4, 5] = 16 + 64;
+        MiscTools.FlagLoose(3, 3, 1);
+        Assert.Equal(9, field[3, 4, 3]);
+
         field[11, 17, 4] = 4 + 8;
         field[0, 0, 4] = 16 + 32;
         MiscTools.FlagLoose(11, 17, 0);
