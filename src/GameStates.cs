@@ -1,5 +1,5 @@
 /// <summary>
-/// Values of MainGame.GameState that the controls compare against.
+/// Named values of MainGame.GameState: play, pause and game over.
 /// </summary>
 public static class GameStates
 {

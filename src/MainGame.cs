@@ -69,7 +69,7 @@ public class MainGame : MonoBehaviour
         // the preview scripts never draw leftovers from an earlier round.
         StartNewGame();
 
-        GameState = 51;
+        GameState = GameStates.GameInProgress;
 
         MyGameSettings = PreviewLabs.PlayerPrefs.GetInt("GameSettings");
 
@@ -147,7 +147,7 @@ public class MainGame : MonoBehaviour
             MyGrid.color = new Color32(255, 255, 255, 255);
             MyFrame.color = new Color32(255, 255, 255, 255);
             GetGameControls();
-            GameState = 51;
+            GameState = GameStates.GameInProgress;
         }
         else
         {
@@ -158,21 +158,21 @@ public class MainGame : MonoBehaviour
             {
                 // The overlays are spawned only on the first tick of a pause or game over;
                 // GameState then holds 53 or 55 so later ticks spawn nothing more.
-                if (GameState != 53)
+                if (GameState != GameStates.GamePaused)
                 {
                     Instantiate(myOptionsMenu, transform.position + new Vector3(myCamera.nativeResolutionWidth / 2, myCamera.nativeResolutionHeight / 2 + 100, 12), myOptionsMenu.transform.rotation);
                     Instantiate(myMenuText, transform.position + new Vector3(myCamera.nativeResolutionWidth / 2 - 10, myCamera.nativeResolutionHeight / 2 + 80, 12), myMenuText.transform.rotation);
                 }
-                GameState = 53;
+                GameState = GameStates.GamePaused;
             }
             else
             {
-                if (GameState != 55)
+                if (GameState != GameStates.GameOver)
                 {
                     Instantiate(myOptionsMenu, transform.position + new Vector3(myCamera.nativeResolutionWidth / 2, myCamera.nativeResolutionHeight / 2 + 100, 12), myOptionsMenu.transform.rotation);
                     Instantiate(myMenuText, transform.position + new Vector3(myCamera.nativeResolutionWidth / 2 - 10, myCamera.nativeResolutionHeight / 2 + 80, 12), myMenuText.transform.rotation);
                 }
-                GameState = 55;
+                GameState = GameStates.GameOver;
             }
 
         }

@@ -58,7 +58,7 @@ public class TetrisObject : MonoBehaviour {
 		} else {
 			myObject.SetSprite(7);
 		}
-		if (MainGame.GameState == 51) {
+		if (MainGame.GameState == GameStates.GameInProgress) {
 			if (MyGemDelay > 0) {
 				MyGemDelay--;
 			}
