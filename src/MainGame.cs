@@ -285,10 +285,10 @@ public class MainGame : MonoBehaviour
     {
         Vector3 currentMousePos;
         float x, y;
-        // The swipe threshold is 15% of screen width, so on a 1080-pixel screen gris is 162 and
-        // gros 81 pixels.
-        float gris = Screen.width * 0.15f;
-        float gros = gris / 2f;
+        // The swipe threshold is 15% of screen width, and a straight swipe may stray off its axis
+        // by half of it, so on a 1080-pixel screen these are 162 and 81 pixels.
+        float swipeThreshold = Screen.width * 0.15f;
+        float swipeTolerance = swipeThreshold / 2f;
 
         // When a new piece has been created, the swipe restarts from the current touch so a drag
         // carried over from the last piece does not move the new one.
@@ -306,10 +306,10 @@ public class MainGame : MonoBehaviour
 
         currentMousePos = Input.mousePosition;
 
-        if (Vector3.Distance(currentMousePos, LastMousePos) > gris)
+        if (Vector3.Distance(currentMousePos, LastMousePos) > swipeThreshold)
         {
-            // After a completed gesture, a further move of more than gris rebases the swipe origin
-            // to where that gesture fired, so one drag can chain several moves.
+            // After a completed gesture, a further move of more than swipeThreshold rebases the swipe
+            // origin to where that gesture fired, so one drag can chain several moves.
             if (LastMousePos != StartMousePos)
             {
                 StartMousePos = LastMousePos;
@@ -319,7 +319,7 @@ public class MainGame : MonoBehaviour
         x = currentMousePos.x - StartMousePos.x;
         y = currentMousePos.y - StartMousePos.y;
         //rotate clockwise
-        if ((x > 0) && (y > 0) && (Mathf.Abs(x) > gris) && (Mathf.Abs(y) > gris))
+        if ((x > 0) && (y > 0) && (Mathf.Abs(x) > swipeThreshold) && (Mathf.Abs(y) > swipeThreshold))
         {
             // A rotation fires once per gesture; holding the diagonal does not rotate again until
             // another gesture sets a different LastMove.
@@ -332,7 +332,7 @@ public class MainGame : MonoBehaviour
             }
         }
         //rotate conter clockwise
-        else if ((x < 0) && (y > 0) && (Mathf.Abs(x) > gris) && (Mathf.Abs(y) > gris))
+        else if ((x < 0) && (y > 0) && (Mathf.Abs(x) > swipeThreshold) && (Mathf.Abs(y) > swipeThreshold))
         {
             if (LastMove != 4)
             {
@@ -344,7 +344,7 @@ public class MainGame : MonoBehaviour
         }
 
         //move right
-        else if ((x > 0) && (Mathf.Abs(x) > gris) && (Mathf.Abs(y) < gros))
+        else if ((x > 0) && (Mathf.Abs(x) > swipeThreshold) && (Mathf.Abs(y) < swipeTolerance))
         {
             // The same direction repeats only after MoveDelay counts down its 15 ticks, while a
             // change of direction fires at once.
@@ -357,7 +357,7 @@ public class MainGame : MonoBehaviour
             }
         }
         //move left
-        else if ((x < 0) && (Mathf.Abs(x) > gris) && (Mathf.Abs(y) < gros))
+        else if ((x < 0) && (Mathf.Abs(x) > swipeThreshold) && (Mathf.Abs(y) < swipeTolerance))
         {
             if ((MoveDelay == 0) || (LastMove != 1))
             {
@@ -368,7 +368,7 @@ public class MainGame : MonoBehaviour
             }
         }
         //drop slow
-        else if ((y > 0) && (Mathf.Abs(y) > gris) && (Mathf.Abs(x) < gros))
+        else if ((y > 0) && (Mathf.Abs(y) > swipeThreshold) && (Mathf.Abs(x) < swipeTolerance))
         {
             TetrisObject.MyBlockDrop = 1;
             LastMousePos = currentMousePos;
@@ -376,7 +376,7 @@ public class MainGame : MonoBehaviour
 
         }
         //drop fast
-        else if ((y < 0) && (Mathf.Abs(y) > gris) && (Mathf.Abs(x) < gros))
+        else if ((y < 0) && (Mathf.Abs(y) > swipeThreshold) && (Mathf.Abs(x) < swipeTolerance))
         {
             TetrisObject.MyBlockDrop = 8;
             LastMousePos = currentMousePos;

@@ -18,7 +18,7 @@ public class TetrisBits : MonoBehaviour {
 	private byte myColor;
 	private bool BitFalling;
 
-	private byte tempCheck;
+	private byte clearCountdown;
 
 	// Use this for initialization
 	void Start ()  {
@@ -97,12 +97,12 @@ public class TetrisBits : MonoBehaviour {
 			}
 			// A grey cell whose layer 2 is exactly 64 counts down from 10 over successive frames
 			// before bit 7 is set on it.
-			if (TetrisBitsHandler.PlayField[myGridX,myGridY,0] == 28 && TetrisBitsHandler.PlayField[myGridX,myGridY,1] == 0 && TetrisBitsHandler.PlayField[myGridX,myGridY,2] == 64 && TetrisBitsHandler.PlayField[myGridX,myGridY,3] == 0 && tempCheck == 0) {
-				tempCheck = 10;
-			} else if (TetrisBitsHandler.PlayField[myGridX,myGridY,0] == 28 && TetrisBitsHandler.PlayField[myGridX,myGridY,1] == 0 && TetrisBitsHandler.PlayField[myGridX,myGridY,2] == 64 && TetrisBitsHandler.PlayField[myGridX,myGridY,3] == 0 && tempCheck > 1) {
-				tempCheck -= 1;
-			} else if (TetrisBitsHandler.PlayField[myGridX,myGridY,0] == 28 && TetrisBitsHandler.PlayField[myGridX,myGridY,1] == 0 && TetrisBitsHandler.PlayField[myGridX,myGridY,2] == 64 && TetrisBitsHandler.PlayField[myGridX,myGridY,3] == 0 && tempCheck == 1) {
-				tempCheck = 0;
+			if (TetrisBitsHandler.PlayField[myGridX,myGridY,0] == 28 && TetrisBitsHandler.PlayField[myGridX,myGridY,1] == 0 && TetrisBitsHandler.PlayField[myGridX,myGridY,2] == 64 && TetrisBitsHandler.PlayField[myGridX,myGridY,3] == 0 && clearCountdown == 0) {
+				clearCountdown = 10;
+			} else if (TetrisBitsHandler.PlayField[myGridX,myGridY,0] == 28 && TetrisBitsHandler.PlayField[myGridX,myGridY,1] == 0 && TetrisBitsHandler.PlayField[myGridX,myGridY,2] == 64 && TetrisBitsHandler.PlayField[myGridX,myGridY,3] == 0 && clearCountdown > 1) {
+				clearCountdown -= 1;
+			} else if (TetrisBitsHandler.PlayField[myGridX,myGridY,0] == 28 && TetrisBitsHandler.PlayField[myGridX,myGridY,1] == 0 && TetrisBitsHandler.PlayField[myGridX,myGridY,2] == 64 && TetrisBitsHandler.PlayField[myGridX,myGridY,3] == 0 && clearCountdown == 1) {
+				clearCountdown = 0;
 				if (!MiscTools.CheckBit(TetrisBitsHandler.PlayField[myGridX,myGridY,2],7)) {
 					TetrisBitsHandler.PlayField[myGridX,myGridY,2] += 128;
 
@@ -165,7 +165,7 @@ public class TetrisBits : MonoBehaviour {
 	IEnumerator DropDown(Vector3 newPos, bool BlockFall) {
 		//PhysBlock
 		byte tempy;
-		tempCheck = 0;
+		clearCountdown = 0;
 		if (BlockFall == false) {
 			if (MiscTools.CheckBit(TetrisBitsHandler.PlayField[myGridX,myGridY,2],6)) {
 				tempy = (byte)(TetrisBitsHandler.PlayField[myGridX,myGridY,2] - 64);

@@ -119,7 +119,6 @@ public class TetrisBitsHandler : MonoBehaviour {
         {
             #region Vertical
             case 0:
-                #region Vertical
                 // Shift realigns the pivot's y to the 32-unit row grid before the "% 32 != 0"
                 // tests. Pieces whose pivot sits half a cell off vertically get 16; 2 and 5 get 0
                 // in this rotation.
@@ -286,7 +285,6 @@ public class TetrisBitsHandler : MonoBehaviour {
 
                         break;
                 }
-                #endregion
                 break;
             #endregion
             #region Horizontal
@@ -443,7 +441,6 @@ public class TetrisBitsHandler : MonoBehaviour {
             #endregion
             #region Upside-down
             case 2:
-                #region Upside-down
                 // Upside-down uses the same Shift rule as upright, since the pivot's vertical
                 // offset is unchanged by a half turn.
                 Shift = 16;
@@ -578,7 +575,6 @@ public class TetrisBitsHandler : MonoBehaviour {
                         }
                         break;
                 }
-                #endregion
                 break;
             #endregion
             #region Horizontal Flipped
@@ -791,7 +787,7 @@ public class TetrisBitsHandler : MonoBehaviour {
         // just the deltas.
         switch (UseBlock)
         {
-            #region Mountain
+            #region I
             case 0:
                 switch (tempRot)
                 {
@@ -827,7 +823,7 @@ public class TetrisBitsHandler : MonoBehaviour {
                 }
                 break;
             #endregion
-            #region L
+            #region S
             case 1:
                 switch (tempRot)
                 {
@@ -860,7 +856,7 @@ public class TetrisBitsHandler : MonoBehaviour {
                 }
                 break;
             #endregion
-            #region SnakeLeft
+            #region J
             case 2:
                 switch (tempRot)
                 {
@@ -895,7 +891,7 @@ public class TetrisBitsHandler : MonoBehaviour {
                 }
                 break;
             #endregion
-            #region SnakeRight
+            #region Z
             case 3:
                 switch (tempRot)
                 {
@@ -927,7 +923,7 @@ public class TetrisBitsHandler : MonoBehaviour {
                 }
                 break;
             #endregion
-            #region Zigzag Left
+            #region O
             case 4:
                 switch (tempRot)
                 {
@@ -958,7 +954,7 @@ public class TetrisBitsHandler : MonoBehaviour {
                 }
                 break;
             #endregion
-            #region Snake Right
+            #region L
             case 5:
                 switch (tempRot)
                 {
@@ -989,7 +985,7 @@ public class TetrisBitsHandler : MonoBehaviour {
                 }
                 break;
             #endregion
-            #region Snake Middle
+            #region T
             case 6:
                 switch (tempRot)
                 {

@@ -282,38 +282,38 @@ public class TetrisObject : MonoBehaviour {
 	private void AlignGrid() {
 		switch (MyBlockRotate) {
 		case 0 :
-			int temp0ffset = 16;
+			int offset = 16;
 			if (MyBlock == 2 || MyBlock == 5) {
-				temp0ffset = 0;
+				offset = 0;
 			}
-			while ((int)(myObject.transform.position.y+261f-MainGame.ShiftY+temp0ffset)%32 != 0) {
+			while ((int)(myObject.transform.position.y+261f-MainGame.ShiftY+offset)%32 != 0) {
 				myObject.transform.Translate(0,1,0);
 			}
 			break;
 		case 1 :
-			temp0ffset = 0;
+			offset = 0;
 			if (MyBlock == 2 || MyBlock == 5 || MyBlock == 4) {
-				temp0ffset = 16;
+				offset = 16;
 			}
-			while ((int)(myObject.transform.position.y+261f-MainGame.ShiftY+temp0ffset)%32 != 0) {
+			while ((int)(myObject.transform.position.y+261f-MainGame.ShiftY+offset)%32 != 0) {
 				myObject.transform.Translate(-1,0,0);
 			}
 			break;
 		case 2 :
-			temp0ffset = 16;
+			offset = 16;
 			if (MyBlock == 2 || MyBlock == 5) {
-				temp0ffset = 0;
+				offset = 0;
 			}
-			while ((int)(myObject.transform.position.y+261f-MainGame.ShiftY+temp0ffset)%32 != 0) {
+			while ((int)(myObject.transform.position.y+261f-MainGame.ShiftY+offset)%32 != 0) {
 				myObject.transform.Translate(0,-1,0);
 			}
 			break;
 		case 3 :
-			temp0ffset = 0;
+			offset = 0;
 			if (MyBlock == 2 || MyBlock == 5 || MyBlock == 4) {
-				temp0ffset = 16;
+				offset = 16;
 			}
-			while ((int)(myObject.transform.position.y+261f-MainGame.ShiftY+temp0ffset)%32 != 0) {
+			while ((int)(myObject.transform.position.y+261f-MainGame.ShiftY+offset)%32 != 0) {
 				myObject.transform.Translate(1,0,0);
 			}
 			break;
