@@ -370,7 +370,7 @@ public class GridHandler : MonoBehaviour {
                     }
                 }
                 else if (TetrisBitsHandler.PlayField[x - 1, y, 1] != TetrisBitsHandler.PlayField[x, y, 1] && TempCount < 4) {
-                    for (sbyte h2 = (sbyte)1; h2 <= TempCount; h2++) {
+                    for (sbyte h2 = 1; h2 <= TempCount; h2++) {
                         if (MiscTools.CheckBit(GemsFound[x - h2, y, 0], 3)) {
                             GemsFound[x - h2, y, 0] = 0;
                         }
@@ -435,7 +435,7 @@ public class GridHandler : MonoBehaviour {
                     }
                 }
                 else if (TetrisBitsHandler.PlayField[x, y - 1, 1] != TetrisBitsHandler.PlayField[x, y, 1] && TempCount < 4) {
-                    for (sbyte h2 = (sbyte)1; h2 <= TempCount; h2++) {
+                    for (sbyte h2 = 1; h2 <= TempCount; h2++) {
                         if (MiscTools.CheckBit(GemsFound[x, y - h2, 0], 2)) {
                             GemsFound[x, y - h2, 0] -= 4;
                         }

@@ -387,7 +387,7 @@ public class MainGame : MonoBehaviour
         // wall time.
         if (MoveDelay > 0)
         {
-            MoveDelay = (byte)(MoveDelay - 1);
+            MoveDelay--;
         }
     }
     #endregion

@@ -71,9 +71,9 @@ public class TetrisBits : MonoBehaviour {
 				myObject = GetComponent<tk2dSprite>();
 				// Sprites come in groups of 7 per special code, so code 2 with block 3 gives
 				// sprite 17.
-				myObject.SetSprite((int)TetrisBitsHandler.UseBlock + (SpecialCode*7));
+				myObject.SetSprite(TetrisBitsHandler.UseBlock + (SpecialCode*7));
 				// Each PrevRotate step turns the sprite 90 degrees clockwise.
-				myObject.transform.Rotate(0,0,(float)(TetrisBitsHandler.PrevRotate * -90));
+				myObject.transform.Rotate(0,0,TetrisBitsHandler.PrevRotate * -90);
 				myColor = (byte)(TetrisBitsHandler.UseBlock + (SpecialCode*7));
 			}
 		}
@@ -170,11 +170,11 @@ public class TetrisBits : MonoBehaviour {
 			if (MiscTools.CheckBit(TetrisBitsHandler.PlayField[myGridX,myGridY,2],6)) {
 				tempy = (byte)(TetrisBitsHandler.PlayField[myGridX,myGridY,2] - 64);
 			} else {
-				tempy = (byte)(TetrisBitsHandler.PlayField[myGridX,myGridY,2]);
+				tempy = TetrisBitsHandler.PlayField[myGridX,myGridY,2];
 			}
 			myObject.SetSprite(28);
 		} else {
-			tempy = (byte)(TetrisBitsHandler.PlayField[myGridX,myGridY,2]);
+			tempy = TetrisBitsHandler.PlayField[myGridX,myGridY,2];
 		}
 
 

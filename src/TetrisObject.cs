@@ -97,16 +97,16 @@ public class TetrisObject : MonoBehaviour {
 			// At level 1 the chance is roughly 8 in 100 and it grows by one point per level. From
 			// level 15 on, a second roll with a floor of 20 percent is also tried. A hit sets a
 			// random cell to gem value 3, and one more cell may follow.
-			if ((sbyte)Random.Range(0f,100f) <= (sbyte)((DisplayScore.MyLevel*1)+7)
+			if ((sbyte)Random.Range(0f,100f) <= (sbyte)(DisplayScore.MyLevel+7)
 			    || (sbyte)Random.Range(0f,100f) <= 20 && DisplayScore.MyLevel >= 15) {
-				MyNextObject[4,(sbyte)Random.Range(1,5)] = 3;
-				if ((sbyte)Random.Range(0f,100f) <= (sbyte)((DisplayScore.MyLevel*1)+7)
-				    || (sbyte)Random.Range(0f,100f) <= 20 && DisplayScore.MyLevel >= 15) MyNextObject[4,(sbyte)Random.Range(1,5)] = 3;
+				MyNextObject[4,Random.Range(1,5)] = 3;
+				if ((sbyte)Random.Range(0f,100f) <= (sbyte)(DisplayScore.MyLevel+7)
+				    || (sbyte)Random.Range(0f,100f) <= 20 && DisplayScore.MyLevel >= 15) MyNextObject[4,Random.Range(1,5)] = 3;
 			}
 			// Re-rolls single cells until the four gem values are not all equal, so no piece
 			// leaves the queue with a uniform gem set.
 			while (MyNextObject[4,1] == MyNextObject[4,2] && MyNextObject[4,1] == MyNextObject[4,3] && MyNextObject[4,1] == MyNextObject[4,4]) {
-				MyNextObject[4,(sbyte)Random.Range(1,5)] = (sbyte) (Random.Range(0f,3f));
+				MyNextObject[4,Random.Range(1,5)] = (sbyte) (Random.Range(0f,3f));
 			}
 		}
 		// Slot 0 stores the type plus one, so subtracting one gives the 0 to 6 sprite index.
