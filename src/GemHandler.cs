@@ -313,7 +313,7 @@ public class GemHandler : MonoBehaviour {
         if (!BlockFall)
         {
             // A normal fall leaves plain 64 at the new cell: the flag with no target. This is the
-            // value that line 167 excludes.
+            // value that the fall test in Update excludes for the cell below.
             TetrisBitsHandler.PlayField[myGridX,myGridY,3] = 64;
         }
         else
